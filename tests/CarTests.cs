@@ -84,6 +84,25 @@ namespace Racing.Tests
 		}
 
 		[Fact]
+		public void BrakeStopsTheCarFarSoonerThanCoastingAndUpDrivesOnAfterwards()
+		{
+			Car braked = new Car();
+			Car coasting = new Car();
+			Ticks(braked, 300, c => c.ThrottleUp());
+			Ticks(coasting, 300, c => c.ThrottleUp());
+			braked.CarBrake();
+			Ticks(coasting, 10, c => c.ThrottlrDown());
+			Ticks(braked, 500, c => { });
+			Ticks(coasting, 490, c => { });
+			// 停下后在原地小幅抖动（不到 0.2 m/s），所以用 0.5 m/s 算停住
+			Assert.True(Speed(braked) < 0.5f, "braked " + Speed(braked));
+			Assert.True(Speed(coasting) > 1, "coasting " + Speed(coasting));
+
+			Ticks(braked, 100, c => c.ThrottleUp());
+			Assert.True(Speed(braked) > 1, "after Up " + Speed(braked));
+		}
+
+		[Fact]
 		public void LeftAndRightTurnTheHeadingOppositeWays()
 		{
 			Car left = new Car();

@@ -95,7 +95,7 @@ namespace Racing.Common
 		{
 			get
 			{
-				return 0;
+				return _brake;
 			}
 		}
 
@@ -181,6 +181,7 @@ namespace Racing.Common
 
 		public void ThrottleUp()
 		{
+			_brake = 0.0f;
 			if(_throttle < 100.0f)
 				_throttle+=10.0f;
 		}
