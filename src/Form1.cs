@@ -17,6 +17,7 @@ namespace Racing
 		private bool RIGHT = false;
 		
 		private Car _car = new Car();
+		private Font _font = new Font("宋体",9);
 		public Form1()
 		{
 			//
@@ -40,6 +41,7 @@ namespace Racing
 				{
 					components.Dispose();
 				}
+				_font.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -82,13 +84,13 @@ namespace Racing
 
 			e.Graphics.Clear(Color.White);
 
-			e.Graphics.DrawString("加速--Up",new Font("宋体",9),Brushes.Black,8,8);
-			e.Graphics.DrawString("减速--Down",new Font("宋体",9),Brushes.Black,8,20);
-			e.Graphics.DrawString("左转--Left",new Font("宋体",9),Brushes.Black,8,32);
-			e.Graphics.DrawString("右转--Right",new Font("宋体",9),Brushes.Black,8,44);
-			e.Graphics.DrawString("放大--PageUp",new Font("宋体",9),Brushes.Black,8,56);
-			e.Graphics.DrawString("缩小--PageDown",new Font("宋体",9),Brushes.Black,8,68);
-			e.Graphics.DrawString("PS:这个模拟程序还没有做完，只是个半成品",new Font("宋体",9),Brushes.Red,8,92);
+			e.Graphics.DrawString("加速--Up",_font,Brushes.Black,8,8);
+			e.Graphics.DrawString("减速--Down",_font,Brushes.Black,8,20);
+			e.Graphics.DrawString("左转--Left",_font,Brushes.Black,8,32);
+			e.Graphics.DrawString("右转--Right",_font,Brushes.Black,8,44);
+			e.Graphics.DrawString("放大--PageUp",_font,Brushes.Black,8,56);
+			e.Graphics.DrawString("缩小--PageDown",_font,Brushes.Black,8,68);
+			e.Graphics.DrawString("PS:这个模拟程序还没有做完，只是个半成品",_font,Brushes.Red,8,92);
 			_car.Show(e.Graphics,e.ClipRectangle.Width,e.ClipRectangle.Height);
 		}
 
