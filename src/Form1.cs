@@ -163,7 +163,7 @@ namespace Racing
 				if(UP)
 					_car.ThrottleUp();
 				if(DOWN)
-					_car.ThrottlrDown();
+					_car.ThrottleDown();
 				if(LEFT)
 					_car.TurnLeft();
 				if(RIGHT)

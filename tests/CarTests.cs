@@ -79,7 +79,7 @@ namespace Racing.Tests
 			Car car = new Car();
 			Ticks(car, 300, c => c.ThrottleUp());
 			float before = Speed(car);
-			Ticks(car, 300, c => c.ThrottlrDown());
+			Ticks(car, 300, c => c.ThrottleDown());
 			Assert.True(Speed(car) < before * 0.9f, before + " -> " + Speed(car));
 		}
 
@@ -91,7 +91,7 @@ namespace Racing.Tests
 			Ticks(braked, 300, c => c.ThrottleUp());
 			Ticks(coasting, 300, c => c.ThrottleUp());
 			braked.CarBrake();
-			Ticks(coasting, 10, c => c.ThrottlrDown());
+			Ticks(coasting, 10, c => c.ThrottleDown());
 			Ticks(braked, 500, c => { });
 			Ticks(coasting, 490, c => { });
 			// 停下后在原地小幅抖动（不到 0.2 m/s），所以用 0.5 m/s 算停住

@@ -6,7 +6,7 @@ namespace Racing.Common
 	public class Car
 	{
 		protected float _wheelbase; 
-		protected float _CGtoFont; 
+		protected float _CGtoFront; 
 		protected float _CGtoRear;
 		protected float _heightOfCM;
 		protected float _mass;
@@ -38,9 +38,9 @@ namespace Racing.Common
 		}
 		protected void InitCarData()
 		{
-			_CGtoFont = 1.0f;
+			_CGtoFront = 1.0f;
 			_CGtoRear = 1.0f;
-			_wheelbase = _CGtoRear + _CGtoFont;
+			_wheelbase = _CGtoRear + _CGtoFront;
 			_heightOfCM = 1.0f;
 			_mass = 1500.0f;
 			_inertia = 1500.0f;
@@ -91,7 +91,7 @@ namespace Racing.Common
 			}
 		}
 
-		public float Break
+		public float Brake
 		{
 			get
 			{
@@ -99,11 +99,11 @@ namespace Racing.Common
 			}
 		}
 
-		public float CGtoFont
+		public float CGtoFront
 		{
 			get
 			{
-				return _CGtoFont;
+				return _CGtoFront;
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Racing.Common
 			}
 		}
 
-		public float Legth
+		public float Length
 		{
 			get
 			{
@@ -186,7 +186,7 @@ namespace Racing.Common
 				_throttle+=10.0f;
 		}
 
-		public void ThrottlrDown()
+		public void ThrottleDown()
 		{
 			if(_throttle >=10.0f)
 				_throttle-=10.0f;
@@ -283,9 +283,9 @@ namespace Racing.Common
 			graphics.DrawLine(System.Drawing.Pens.Black,car_body[3].X,car_body[3].Y,car_body[0].X,car_body[0].Y);
 
 			car_font_wheel[0].X = -_width/2;
-			car_font_wheel[0].Y = -_CGtoFont;
+			car_font_wheel[0].Y = -_CGtoFront;
 			car_font_wheel[1].X = _width/2;
-			car_font_wheel[1].Y = -CGtoFont;
+			car_font_wheel[1].Y = -CGtoFront;
 			car_font_wheel[2].X = _width/2;
 			car_font_wheel[2].Y = CGtoRear;
 			car_font_wheel[3].X = -_width/2;
@@ -305,8 +305,8 @@ namespace Racing.Common
 				car_font_wheel[i].X += _screen_pos.X;
 				car_font_wheel[i].Y += _screen_pos.Y;
 			}
-			draw_wheel(0,graphics,(int)(car_font_wheel[0].X),(int)(car_font_wheel[0].Y),Physics.GetInstance().Font_Slip);
-			draw_wheel(1,graphics,(int)(car_font_wheel[1].X),(int)(car_font_wheel[1].Y),Physics.GetInstance().Font_Slip);
+			draw_wheel(0,graphics,(int)(car_font_wheel[0].X),(int)(car_font_wheel[0].Y),Physics.GetInstance().Front_Slip);
+			draw_wheel(1,graphics,(int)(car_font_wheel[1].X),(int)(car_font_wheel[1].Y),Physics.GetInstance().Front_Slip);
 			draw_wheel(2,graphics,(int)(car_font_wheel[2].X),(int)(car_font_wheel[2].Y),Physics.GetInstance().Rear_Slip);
 			draw_wheel(3,graphics,(int)(car_font_wheel[3].X),(int)(car_font_wheel[3].Y),Physics.GetInstance().Rear_Slip);
 		}

@@ -85,7 +85,7 @@ namespace Racing.Common
 				_flatr.Y *= 0.5f;
 
 			// traction force on wheels
-			_ftraction.X = (float)(100.0f*(car.Throttle - car.Break*Math.Sign(_velocity.X)));
+			_ftraction.X = (float)(100.0f*(car.Throttle - car.Brake*Math.Sign(_velocity.X)));
 			_ftraction.Y = 0;
 			if(_front_slip != 0) 
 				_ftraction.X *= 0.5f;
@@ -99,7 +99,7 @@ namespace Racing.Common
 			_force.Y		= (float)(_ftraction.Y + Math.Cos(car.SteerAngle)*_flatf.Y + _flatr.Y + _resistance.Y);
 
 			// torque on body from lateral forces
-			_torque	= car.CGtoFont*_flatf.Y - car.CGtoRear*_flatr.Y;
+			_torque	= car.CGtoFront*_flatf.Y - car.CGtoRear*_flatr.Y;
 
 
 			//和加速度
@@ -131,7 +131,7 @@ namespace Racing.Common
 			
 		}
 
-		public int Font_Slip
+		public int Front_Slip
 		{
 			get
 			{
