@@ -225,16 +225,16 @@ namespace Racing.Common
 		{
 			System.Drawing.Color col;
 			Vector2[] car_body = new Vector2[4];
-			Vector2[] car_font_wheel = new Vector2[4];
+			Vector2[] car_wheel = new Vector2[4];
 			Vector2[] car_rear_wheel = new Vector2[4];
 			car_body[0] = new Vector2();
 			car_body[1] = new Vector2();
 			car_body[2] = new Vector2();
 			car_body[3] = new Vector2();
-			car_font_wheel[0] = new Vector2();
-			car_font_wheel[1] = new Vector2();
-			car_font_wheel[2] = new Vector2();
-			car_font_wheel[3] = new Vector2();
+			car_wheel[0] = new Vector2();
+			car_wheel[1] = new Vector2();
+			car_wheel[2] = new Vector2();
+			car_wheel[3] = new Vector2();
 			car_rear_wheel[0] = new Vector2();
 			car_rear_wheel[1] = new Vector2();
 			car_rear_wheel[2] = new Vector2();
@@ -282,33 +282,33 @@ namespace Racing.Common
 			graphics.DrawLine(System.Drawing.Pens.Black,car_body[2].X,car_body[2].Y,car_body[3].X,car_body[3].Y);
 			graphics.DrawLine(System.Drawing.Pens.Black,car_body[3].X,car_body[3].Y,car_body[0].X,car_body[0].Y);
 
-			car_font_wheel[0].X = -_width/2;
-			car_font_wheel[0].Y = -_CGtoFront;
-			car_font_wheel[1].X = _width/2;
-			car_font_wheel[1].Y = -CGtoFront;
-			car_font_wheel[2].X = _width/2;
-			car_font_wheel[2].Y = CGtoRear;
-			car_font_wheel[3].X = -_width/2;
-			car_font_wheel[3].Y = CGtoRear;
+			car_wheel[0].X = -_width/2;
+			car_wheel[0].Y = -_CGtoFront;
+			car_wheel[1].X = _width/2;
+			car_wheel[1].Y = -CGtoFront;
+			car_wheel[2].X = _width/2;
+			car_wheel[2].Y = CGtoRear;
+			car_wheel[3].X = -_width/2;
+			car_wheel[3].Y = CGtoRear;
 
 			for(int i = 0;i <= 3;i++)
 			{
-				temp.X = cs * car_font_wheel[i].X - sn * car_font_wheel[i].Y;
-				temp.Y = sn * car_font_wheel[i].X + cs * car_font_wheel[i].Y;
-				car_font_wheel[i].X = temp.X;
-				car_font_wheel[i].Y = temp.Y;
+				temp.X = cs * car_wheel[i].X - sn * car_wheel[i].Y;
+				temp.Y = sn * car_wheel[i].X + cs * car_wheel[i].Y;
+				car_wheel[i].X = temp.X;
+				car_wheel[i].Y = temp.Y;
 			}
 			for(int i = 0;i<=3;i++)
 			{
-				car_font_wheel[i].X *=_scale;
-				car_font_wheel[i].Y *=_scale;
-				car_font_wheel[i].X += _screen_pos.X;
-				car_font_wheel[i].Y += _screen_pos.Y;
+				car_wheel[i].X *=_scale;
+				car_wheel[i].Y *=_scale;
+				car_wheel[i].X += _screen_pos.X;
+				car_wheel[i].Y += _screen_pos.Y;
 			}
-			draw_wheel(0,graphics,(int)(car_font_wheel[0].X),(int)(car_font_wheel[0].Y),Physics.GetInstance().Front_Slip);
-			draw_wheel(1,graphics,(int)(car_font_wheel[1].X),(int)(car_font_wheel[1].Y),Physics.GetInstance().Front_Slip);
-			draw_wheel(2,graphics,(int)(car_font_wheel[2].X),(int)(car_font_wheel[2].Y),Physics.GetInstance().Rear_Slip);
-			draw_wheel(3,graphics,(int)(car_font_wheel[3].X),(int)(car_font_wheel[3].Y),Physics.GetInstance().Rear_Slip);
+			draw_wheel(0,graphics,(int)(car_wheel[0].X),(int)(car_wheel[0].Y),Physics.GetInstance().Front_Slip);
+			draw_wheel(1,graphics,(int)(car_wheel[1].X),(int)(car_wheel[1].Y),Physics.GetInstance().Front_Slip);
+			draw_wheel(2,graphics,(int)(car_wheel[2].X),(int)(car_wheel[2].Y),Physics.GetInstance().Rear_Slip);
+			draw_wheel(3,graphics,(int)(car_wheel[3].X),(int)(car_wheel[3].Y),Physics.GetInstance().Rear_Slip);
 		}
 
 		private void draw_wheel(int nr,System.Drawing.Graphics graphics,int x,int y,int crossed)
