@@ -223,10 +223,8 @@ namespace Racing.Common
 
 		public void Show(System.Drawing.Graphics graphics,int SCREEN_W,int SCREEN_H)
 		{
-			System.Drawing.Color col;
 			Vector2[] car_body = new Vector2[4];
 			Vector2[] car_wheel = new Vector2[4];
-			Vector2[] car_rear_wheel = new Vector2[4];
 			car_body[0] = new Vector2();
 			car_body[1] = new Vector2();
 			car_body[2] = new Vector2();
@@ -235,10 +233,6 @@ namespace Racing.Common
 			car_wheel[1] = new Vector2();
 			car_wheel[2] = new Vector2();
 			car_wheel[3] = new Vector2();
-			car_rear_wheel[0] = new Vector2();
-			car_rear_wheel[1] = new Vector2();
-			car_rear_wheel[2] = new Vector2();
-			car_rear_wheel[3] = new Vector2();
 
 			float sn = (float)Math.Sin(_angle);
 			float cs = (float)Math.Cos(_angle);
@@ -249,8 +243,6 @@ namespace Racing.Common
 			while(_screen_pos.Y>SCREEN_H) _screen_pos.Y -=SCREEN_H;
 			while(_screen_pos.X<0) _screen_pos.X +=SCREEN_W;
 			while(_screen_pos.X>SCREEN_W) _screen_pos.X -=SCREEN_W;
-
-			col = System.Drawing.Color.Black;
 
 			car_body[0].X = -_width / 2;
 			car_body[0].Y = -_length / 2;
