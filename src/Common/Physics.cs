@@ -45,7 +45,7 @@ namespace Racing.Common
 			_cs = Math.Cos(car.Angle);
 			_velocity.X = (float)(_sn*car.VelocityWC.X + _cs*car.VelocityWC.Y);
 			_velocity.Y = (float)(_cs*car.VelocityWC.X - _sn*car.VelocityWC.Y);
-			_yawspeed	= (double)(car.Wheelbase*0.5f)*(double)(car.AngularVelocity);
+			_yawspeed	= (double)(car.Wheelbase*0.5f)*car.AngularVelocity;
 			
 			if (_velocity.X == 0) 
 				_rot_angle = 0;
@@ -63,7 +63,7 @@ namespace Racing.Common
 			_slipanglerear  = _sideslip - _rot_angle;
 
 			//weight per axle = half car mass times 1G (=9.8m/s^2)
-			_weight = (double)(car.Mass)*9.8*0.5;
+			_weight = car.Mass*9.8*0.5;
 
 			_flatf.X = 0;
 
@@ -85,14 +85,14 @@ namespace Racing.Common
 				_flatr.Y *= 0.5f;
 
 			// traction force on wheels
-			_ftraction.X = (float)(100.0f*(car.Throttle - car.Brake*Math.Sign(_velocity.X)));
+			_ftraction.X = 100.0f*(car.Throttle - car.Brake*Math.Sign(_velocity.X));
 			_ftraction.Y = 0;
 			if(_front_slip != 0) 
 				_ftraction.X *= 0.5f;
 
 			// resistance force = rolling resistance + air drag
-			_resistance.X	= (float)-(RESISTANCE*_velocity.X + DRAG*_velocity.X*Math.Abs(_velocity.X));
-			_resistance.Y	= (float)-(RESISTANCE*_velocity.Y + DRAG*_velocity.Y*Math.Abs(_velocity.Y));
+			_resistance.X	= -(RESISTANCE*_velocity.X + DRAG*_velocity.X*Math.Abs(_velocity.X));
+			_resistance.Y	= -(RESISTANCE*_velocity.Y + DRAG*_velocity.Y*Math.Abs(_velocity.Y));
 			
 			// sum forces
 			_force.X		= (float)(_ftraction.X + Math.Sin(car.SteerAngle)*_flatf.X + _flatr.X + _resistance.X);
@@ -113,21 +113,21 @@ namespace Racing.Common
 
 			// Velocity in world coordinates x axis
 			// Velocity in world coordinates y axis
-			car.VelocityWC.X+= (float)(delta_t * _acceleration_WC.X);
-			car.VelocityWC.Y+= (float)(delta_t * _acceleration_WC.Y);
+			car.VelocityWC.X+= delta_t * _acceleration_WC.X;
+			car.VelocityWC.Y+= delta_t * _acceleration_WC.Y;
 
 			
 			// Position in world coordinates x axis
 			// Position in world coordinates y axis
-			car.PositionWC.X+=(float)(delta_t * car.VelocityWC.X);
-			car.PositionWC.Y+=(float)(delta_t * car.VelocityWC.Y);
+			car.PositionWC.X+=delta_t * car.VelocityWC.X;
+			car.PositionWC.Y+=delta_t * car.VelocityWC.Y;
 			
 
 			
 			// Angular velocity = angular velocity + angular_acceleration*delta_time
 			// angle = angle + angular_velocity*delta_time
 			car.AngularVelocity += (float)(delta_t * _angular_acceleration);
-			car.Angle += (float)(delta_t * car.AngularVelocity);
+			car.Angle += delta_t * car.AngularVelocity;
 			
 		}
 
